@@ -34,7 +34,7 @@ namespace DE.Zalritec.CertDistribCommon.Certificates
             {
                 X509Store store = new X509Store(StoreName.AddressBook, StoreLocation.CurrentUser);
                 store.Open(OpenFlags.ReadWrite);
-                store.RemoveRange(store.Certificates);
+                store.RemoveRange(new X509Certificate2Collection(store.Certificates));
             }
             catch (Exception ex)
             {

@@ -405,6 +405,7 @@ namespace OfficeCryptor
                     //ignore
                 }
             }
+            this.label_AnzGewDateien.Text = this.files.Count + " ausgewählte Dateien";
         }
         /// <summary>
         /// Handle event "cancel"

@@ -5,7 +5,7 @@ using System.Security.Cryptography.Xml;
 using System.Security.Cryptography.Pkcs;
 using System.Security.Cryptography.X509Certificates;
 
-using CertDistribCommon;
+using DE.Zalritec.CertDistribCommon;
 
 using log4net;
 
@@ -32,14 +32,16 @@ namespace Zalritec.Officesigner.Cryptlib
 
 
 		/// <summary>
-		/// Decrypt finds a matching private key in the user's certificate stores and throws
+		/// Decrypt finds a matching private key in the user's own certificate store (My) and throws
 		/// CryptographicException when none is found.
 		/// </summary>
 		public byte[] decrypt(byte[] encrypteddata)
 			{
 			EnvelopedCms enveloped = new EnvelopedCms();
 			enveloped.Decode(encrypteddata);
-			enveloped.Decrypt();
+			X509Store store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
+			store.Open(OpenFlags.ReadOnly);
+			enveloped.Decrypt(store.Certificates);
 			return enveloped.ContentInfo.Content;
 			}
 
