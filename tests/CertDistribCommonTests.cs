@@ -66,6 +66,19 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void A_listed_certificate_that_can_not_be_downloaded_counts_as_failed()
+        {
+            using (WebFolder web = new WebFolder(Path.Combine(Dir, "web"), "dave", "erin"))
+            {
+                File.Delete(Path.Combine(web.Dir, "erin.cer"));
+                int total, newCerts, errors;
+                Installer(web.Url).InstallNewCerts(out total, out newCerts, out errors);
+                Assert.Equal(new[] { 2, 2, 1 }, new[] { total, newCerts, errors });
+                Assert.Equal(1, StoreCount(StoreName.AddressBook));
+            }
+        }
+
+        [Fact]
         public void An_unreachable_url_makes_the_installer_throw()
         {
             Assert.ThrowsAny<Exception>(() => Installer("http://127.0.0.1:1/"));

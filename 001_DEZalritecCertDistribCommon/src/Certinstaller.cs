@@ -74,7 +74,7 @@ namespace DE.Zalritec.CertDistribCommon
                 return Error;
             }
 
-            string result = new string(Encoding.UTF8.GetChars(content));
+            string result = new string(Encoding.UTF8.GetChars(content)).TrimStart('\uFEFF');
 
             if (!result.Trim().StartsWith("<"))
             {
@@ -131,7 +131,6 @@ namespace DE.Zalritec.CertDistribCommon
             handler.ImportCerts(certs.ToArray());
 
             errorCerts = handler.GetCertsNotInStore(possibleCerts).Count;
-            errorCerts = handler.GetCertsNotInStore(certs).Count;
         }
 
         private byte[] GetFileFromWeb(string filename, out ERRORS Error)

@@ -25,6 +25,7 @@ namespace DE.Zalritec.CertDistribCommon.Certificates
             store.Open(OpenFlags.ReadOnly);
 
             returnValue = store.Certificates.Contains(cert);
+            store.Close();
             return returnValue;
         }
 
@@ -35,6 +36,7 @@ namespace DE.Zalritec.CertDistribCommon.Certificates
                 X509Store store = new X509Store(StoreName.AddressBook, StoreLocation.CurrentUser);
                 store.Open(OpenFlags.ReadWrite);
                 store.RemoveRange(new X509Certificate2Collection(store.Certificates));
+                store.Close();
             }
             catch (Exception ex)
             {
@@ -81,6 +83,7 @@ namespace DE.Zalritec.CertDistribCommon.Certificates
                     }
                 }
             }
+            store.Close();
             return returnValue;
         }
 
@@ -97,7 +100,9 @@ namespace DE.Zalritec.CertDistribCommon.Certificates
                     }
                 }
                 catch (Exception)
-                { }
+                {
+                    returnValue.Add(descriptor);
+                }
 
             }
 
@@ -117,7 +122,9 @@ namespace DE.Zalritec.CertDistribCommon.Certificates
                     }
                 }
                 catch (Exception)
-                { }
+                {
+                    returnValue.Add(cert);
+                }
             }
 
             return returnValue;

@@ -86,7 +86,7 @@ namespace DE.Zalritec.CertDistribCommon.XML
         {
 
             string temp2 = new string(Encoding.Unicode.GetChars(rawXmlData));
-            temp2 = new string(Encoding.UTF8.GetChars(rawXmlData));
+            temp2 = new string(Encoding.UTF8.GetChars(rawXmlData)).TrimStart('\uFEFF');
 
             DateTime date;
             CertDescriptor[] descriptors = this.GetDescriptorsFromXml(temp2, out date);
