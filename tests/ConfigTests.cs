@@ -35,9 +35,9 @@ namespace Security.Tests
             File.WriteAllText(file, "<profile><section");
             foreach (Config cfg in new[] { new Config(Path.Combine(Dir, "missing.xml")), new Config(file) })
             {
-                Assert.Equal(new object[] { true, true, true, "", "", "", new DateTime(1, 1, 1) },
+                Assert.Equal(new object[] { true, true, true, "", "", "", true, new DateTime(1, 1, 1) },
                     new object[] { cfg.showMyStore, cfg.showTrustedPersons, cfg.showAdressbook, cfg.certserial, cfg.certca,
-                        cfg.certUpdateUrl, cfg.certUpdateLastDate });
+                        cfg.certUpdateUrl, cfg.certUpdateAutomatic, cfg.certUpdateLastDate });
             }
         }
     }

@@ -109,7 +109,7 @@ namespace Security.Tests
 
             typeof(ListView).GetMethod("OnColumnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(lv, new object[] { new ColumnClickEventArgs(2) });
             Assert.IsType<EncryptForm.ListViewSorter>(lv.ListViewItemSorter);
-            Assert.Equal(new[] { "Bob Schmidt", "Carol Weber", "Erin Gross" }, lv.Items.Cast<ListViewItem>().Select(i => i.Text));
+            Assert.Equal(new[] { "Erin Gross", "Carol Weber", "Bob Schmidt" }, lv.Items.Cast<ListViewItem>().Select(i => i.Text));
 
             lv.Items[0].Selected = true;
             lv.Items[2].Selected = true;

@@ -97,8 +97,6 @@ namespace OfficeCryptor
 				}
 			catch (Exception)
 				{
-				// The catch block never sets certUpdateAutomatic, so after a failure it keeps
-				// whatever value was assigned before the exception, or false if nothing was.
 				showMyStore = true;
 				showTrustedPersons = true;
 				showAdressbook = true;
@@ -107,6 +105,7 @@ namespace OfficeCryptor
 				certca = "";
 
 				certUpdateUrl = "";
+				certUpdateAutomatic = true;
 				certUpdateLastDate = new DateTime(1, 1, 1);
 
 				}

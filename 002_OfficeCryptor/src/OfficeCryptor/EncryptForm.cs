@@ -140,7 +140,7 @@ namespace OfficeCryptor
         /// <param name="e"></param>
         private void OnColumnClick (object sender, ColumnClickEventArgs e) 
         {
-            ListViewSorter sorter = new ListViewSorter();
+            ListViewSorter sorter = lvCertstore.ListViewItemSorter as ListViewSorter ?? new ListViewSorter();
             lvCertstore.ListViewItemSorter = sorter;
 
             if (!(lvCertstore.ListViewItemSorter is ListViewSorter))
@@ -169,6 +169,7 @@ namespace OfficeCryptor
 
             // Remember the clicked column and sort.
             sorter.ByColumn = e.Column;
+            sorter.LastSort = e.Column;
             lvCertstore.Sort();
         }
 
@@ -226,7 +227,7 @@ namespace OfficeCryptor
 
             /// <summary>
             /// Compares only the item text, that is the cleaned subject name, whatever ByColumn
-            /// holds.
+            /// holds, in the list's sort direction.
             /// </summary>
             public int Compare (object x, object y)
             {
@@ -234,7 +235,8 @@ namespace OfficeCryptor
                 ListViewItem lvix = x as ListViewItem;
                 ListViewItem lviy = y as ListViewItem;
 
-                return lvix.Text.CompareTo(lviy.Text);
+                int result = lvix.Text.CompareTo(lviy.Text);
+                return lvix.ListView.Sorting == SortOrder.Descending ? -result : result;
             }
         }
 
