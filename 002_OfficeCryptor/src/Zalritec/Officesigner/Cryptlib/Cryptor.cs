@@ -42,6 +42,7 @@ namespace Zalritec.Officesigner.Cryptlib
 			X509Store store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
 			store.Open(OpenFlags.ReadOnly);
 			enveloped.Decrypt(store.Certificates);
+			store.Close();
 			return enveloped.ContentInfo.Content;
 			}
 
