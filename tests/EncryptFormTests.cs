@@ -113,7 +113,7 @@ namespace Security.Tests
 
             lv.Items[0].Selected = true;
             lv.Items[2].Selected = true;
-            ((Button)Find(form, "button1")).PerformClick();
+            ((Button)Find(form, "btnClearSelection")).PerformClick();
             Assert.Empty(lv.SelectedItems);
             form.Dispose();
         }

@@ -48,7 +48,7 @@ namespace OfficeCryptor
         private System.Windows.Forms.ColumnHeader chSerial;
         private System.Windows.Forms.ColumnHeader chEmail;
         private System.Windows.Forms.ColumnHeader chNotafter;
-        private System.Windows.Forms.Label label3;
+        private System.Windows.Forms.Label lblFilter;
         private System.Windows.Forms.TextBox txtFilter;
         private System.Windows.Forms.Button btnLDAP;
         private Button btnAddressbook;
@@ -58,12 +58,12 @@ namespace OfficeCryptor
         private ColumnHeader hdrpath;
         private ColumnHeader hdrsize;
         private ColumnHeader hdlastchanged;
-        private GroupBox groupBox1;
+        private GroupBox grpFiles;
         private Label label_AnzGewDateien;
-        private GroupBox groupBox2;
+        private GroupBox grpCertificates;
         private ToolTip toolTip1;
         private CheckBox cb_extCert;
-        private Button button1;
+        private Button btnClearSelection;
         private Button btn_Info;
 
         public EncryptForm(String workFilename, String paramFilename, License lic)
@@ -240,7 +240,7 @@ namespace OfficeCryptor
             }
         }
 
-        private void label3_Click(object sender, EventArgs e)
+        private void lblFilter_Click(object sender, EventArgs e)
         {
 
         }
@@ -563,7 +563,7 @@ namespace OfficeCryptor
             this.UpdateCerts();
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void btnClearSelection_Click(object sender, EventArgs e)
         {
             // Clears only the selection; the filter and the listed items stay unchanged.
             lvCertstore.SelectedIndices.Clear();
@@ -600,7 +600,7 @@ namespace OfficeCryptor
             this.chSerial = new System.Windows.Forms.ColumnHeader();
             this.chEmail = new System.Windows.Forms.ColumnHeader();
             this.chNotafter = new System.Windows.Forms.ColumnHeader();
-            this.label3 = new System.Windows.Forms.Label();
+            this.lblFilter = new System.Windows.Forms.Label();
             this.txtFilter = new System.Windows.Forms.TextBox();
             this.btnLDAP = new System.Windows.Forms.Button();
             this.btnAddressbook = new System.Windows.Forms.Button();
@@ -609,16 +609,16 @@ namespace OfficeCryptor
             this.hdrpath = new System.Windows.Forms.ColumnHeader();
             this.hdrsize = new System.Windows.Forms.ColumnHeader();
             this.hdlastchanged = new System.Windows.Forms.ColumnHeader();
-            this.groupBox1 = new System.Windows.Forms.GroupBox();
+            this.grpFiles = new System.Windows.Forms.GroupBox();
             this.label_AnzGewDateien = new System.Windows.Forms.Label();
-            this.groupBox2 = new System.Windows.Forms.GroupBox();
-            this.button1 = new System.Windows.Forms.Button();
+            this.grpCertificates = new System.Windows.Forms.GroupBox();
+            this.btnClearSelection = new System.Windows.Forms.Button();
             this.btnClearAddressbook = new System.Windows.Forms.Button();
             this.toolTip1 = new System.Windows.Forms.ToolTip(this.components);
             this.cb_extCert = new System.Windows.Forms.CheckBox();
             this.btn_Info = new System.Windows.Forms.Button();
-            this.groupBox1.SuspendLayout();
-            this.groupBox2.SuspendLayout();
+            this.grpFiles.SuspendLayout();
+            this.grpCertificates.SuspendLayout();
             this.SuspendLayout();
             // 
             // btnEncrypt
@@ -708,16 +708,16 @@ namespace OfficeCryptor
             this.chNotafter.Text = "gültig bis";
             this.chNotafter.Width = 101;
             // 
-            // label3
+            // lblFilter
             // 
-            this.label3.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-            this.label3.AutoSize = true;
-            this.label3.Location = new System.Drawing.Point(172, 30);
-            this.label3.Name = "label3";
-            this.label3.Size = new System.Drawing.Size(82, 20);
-            this.label3.TabIndex = 8;
-            this.label3.Text = "Liste filtern";
-            this.label3.Click += new System.EventHandler(this.label3_Click);
+            this.lblFilter.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+            this.lblFilter.AutoSize = true;
+            this.lblFilter.Location = new System.Drawing.Point(172, 30);
+            this.lblFilter.Name = "lblFilter";
+            this.lblFilter.Size = new System.Drawing.Size(82, 20);
+            this.lblFilter.TabIndex = 8;
+            this.lblFilter.Text = "Liste filtern";
+            this.lblFilter.Click += new System.EventHandler(this.lblFilter_Click);
             // 
             // txtFilter
             // 
@@ -799,18 +799,18 @@ namespace OfficeCryptor
             this.hdlastchanged.Text = "Zuletzt geändert";
             this.hdlastchanged.Width = 101;
             // 
-            // groupBox1
+            // grpFiles
             // 
-            this.groupBox1.Controls.Add(this.label_AnzGewDateien);
-            this.groupBox1.Controls.Add(this.lvFiles);
-            this.groupBox1.Location = new System.Drawing.Point(12, 15);
-            this.groupBox1.Margin = new System.Windows.Forms.Padding(3, 4, 3, 4);
-            this.groupBox1.Name = "groupBox1";
-            this.groupBox1.Padding = new System.Windows.Forms.Padding(3, 4, 3, 4);
-            this.groupBox1.Size = new System.Drawing.Size(825, 216);
-            this.groupBox1.TabIndex = 9;
-            this.groupBox1.TabStop = false;
-            this.groupBox1.Text = "Datei(en) für die Verschlüsselung";
+            this.grpFiles.Controls.Add(this.label_AnzGewDateien);
+            this.grpFiles.Controls.Add(this.lvFiles);
+            this.grpFiles.Location = new System.Drawing.Point(12, 15);
+            this.grpFiles.Margin = new System.Windows.Forms.Padding(3, 4, 3, 4);
+            this.grpFiles.Name = "grpFiles";
+            this.grpFiles.Padding = new System.Windows.Forms.Padding(3, 4, 3, 4);
+            this.grpFiles.Size = new System.Drawing.Size(825, 216);
+            this.grpFiles.TabIndex = 9;
+            this.grpFiles.TabStop = false;
+            this.grpFiles.Text = "Datei(en) für die Verschlüsselung";
             // 
             // label_AnzGewDateien
             // 
@@ -822,34 +822,34 @@ namespace OfficeCryptor
             this.label_AnzGewDateien.TabIndex = 10;
             this.label_AnzGewDateien.Text = "X ausgewählte Dateien";
             // 
-            // groupBox2
+            // grpCertificates
             // 
-            this.groupBox2.Controls.Add(this.button1);
-            this.groupBox2.Controls.Add(this.txtFilter);
-            this.groupBox2.Controls.Add(this.btnClearAddressbook);
-            this.groupBox2.Controls.Add(this.lvCertstore);
-            this.groupBox2.Controls.Add(this.btnAddressbook);
-            this.groupBox2.Controls.Add(this.label3);
-            this.groupBox2.Controls.Add(this.btnLDAP);
-            this.groupBox2.Location = new System.Drawing.Point(12, 239);
-            this.groupBox2.Margin = new System.Windows.Forms.Padding(3, 4, 3, 4);
-            this.groupBox2.Name = "groupBox2";
-            this.groupBox2.Padding = new System.Windows.Forms.Padding(3, 4, 3, 4);
-            this.groupBox2.Size = new System.Drawing.Size(825, 351);
-            this.groupBox2.TabIndex = 10;
-            this.groupBox2.TabStop = false;
-            this.groupBox2.Text = "Verschlüsselungszertifikat(e)";
+            this.grpCertificates.Controls.Add(this.btnClearSelection);
+            this.grpCertificates.Controls.Add(this.txtFilter);
+            this.grpCertificates.Controls.Add(this.btnClearAddressbook);
+            this.grpCertificates.Controls.Add(this.lvCertstore);
+            this.grpCertificates.Controls.Add(this.btnAddressbook);
+            this.grpCertificates.Controls.Add(this.lblFilter);
+            this.grpCertificates.Controls.Add(this.btnLDAP);
+            this.grpCertificates.Location = new System.Drawing.Point(12, 239);
+            this.grpCertificates.Margin = new System.Windows.Forms.Padding(3, 4, 3, 4);
+            this.grpCertificates.Name = "grpCertificates";
+            this.grpCertificates.Padding = new System.Windows.Forms.Padding(3, 4, 3, 4);
+            this.grpCertificates.Size = new System.Drawing.Size(825, 351);
+            this.grpCertificates.TabIndex = 10;
+            this.grpCertificates.TabStop = false;
+            this.grpCertificates.Text = "Verschlüsselungszertifikat(e)";
             // 
-            // button1
+            // btnClearSelection
             // 
-            this.button1.Location = new System.Drawing.Point(196, 297);
-            this.button1.Name = "button1";
-            this.button1.Size = new System.Drawing.Size(145, 46);
-            this.button1.TabIndex = 9;
-            this.button1.Text = "Auswahl aufheben";
-            this.toolTip1.SetToolTip(this.button1, "Die Auswahl der angewählten Zertifikate aufheben.");
-            this.button1.UseVisualStyleBackColor = true;
-            this.button1.Click += new System.EventHandler(this.button1_Click);
+            this.btnClearSelection.Location = new System.Drawing.Point(196, 297);
+            this.btnClearSelection.Name = "btnClearSelection";
+            this.btnClearSelection.Size = new System.Drawing.Size(145, 46);
+            this.btnClearSelection.TabIndex = 9;
+            this.btnClearSelection.Text = "Auswahl aufheben";
+            this.toolTip1.SetToolTip(this.btnClearSelection, "Die Auswahl der angewählten Zertifikate aufheben.");
+            this.btnClearSelection.UseVisualStyleBackColor = true;
+            this.btnClearSelection.Click += new System.EventHandler(this.btnClearSelection_Click);
             // 
             // btnClearAddressbook
             // 
@@ -895,8 +895,8 @@ namespace OfficeCryptor
             this.ClientSize = new System.Drawing.Size(855, 686);
             this.Controls.Add(this.btn_Info);
             this.Controls.Add(this.cb_extCert);
-            this.Controls.Add(this.groupBox2);
-            this.Controls.Add(this.groupBox1);
+            this.Controls.Add(this.grpCertificates);
+            this.Controls.Add(this.grpFiles);
             this.Controls.Add(this.btnEncrypt);
             this.Controls.Add(this.btnCancel);
             this.Font = new System.Drawing.Font("Segoe UI", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
@@ -905,10 +905,10 @@ namespace OfficeCryptor
             this.Margin = new System.Windows.Forms.Padding(3, 4, 3, 4);
             this.Name = "EncryptForm";
             this.Text = "EncryptForm";
-            this.groupBox1.ResumeLayout(false);
-            this.groupBox1.PerformLayout();
-            this.groupBox2.ResumeLayout(false);
-            this.groupBox2.PerformLayout();
+            this.grpFiles.ResumeLayout(false);
+            this.grpFiles.PerformLayout();
+            this.grpCertificates.ResumeLayout(false);
+            this.grpCertificates.PerformLayout();
             this.ResumeLayout(false);
             this.PerformLayout();
         }
