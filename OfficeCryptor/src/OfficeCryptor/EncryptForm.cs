@@ -122,7 +122,6 @@ namespace OfficeCryptor
             // when both are given.
             if(paramFilename != "")
             {
-                files = new ArrayList();
                 ParamlistParser p = new ParamlistParser(paramFilename);
                 files = p.filelist;
             }
@@ -147,7 +146,6 @@ namespace OfficeCryptor
             {
                 return;
             }
-            sorter = (ListViewSorter) lvCertstore.ListViewItemSorter;
             // Determine if clicked column is already the column that is being sorted.
             if (sorter.LastSort == e.Column)
             {
@@ -455,8 +453,7 @@ namespace OfficeCryptor
                 try
                 {
                     X509Certificate2 extCert = new X509Certificate2(certFilePath);
-                    CertHolder ch2 = new CertHolder(extCert);      
-                    certsExtCert.Add(ch2);
+                    certsExtCert.Add(new CertHolder(extCert));
                     extCertCount++;
                 }
                 catch

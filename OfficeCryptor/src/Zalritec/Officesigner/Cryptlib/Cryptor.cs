@@ -16,8 +16,7 @@ namespace Zalritec.Officesigner.Cryptlib
 	/// </summary>
 	public class Cryptor
 	{
-		private static readonly ILog logger = LogManager.
-		GetLogger(typeof(Cryptor).Name);
+		private static readonly ILog logger = LogManager.GetLogger(typeof(Cryptor).Name);
 
 		private CertStore cs;
 
@@ -124,16 +123,13 @@ namespace Zalritec.Officesigner.Cryptlib
 
 			CmsRecipientCollection recipientcollection = new CmsRecipientCollection();
 
-			CmsRecipient recipient;
-
 			foreach (CertHolder ch in recipients)
 			{
 				logger.Debug("encrypt for " + ch.X509Cert.Subject);
 				// Each recipient's certificate is also embedded in the message so readers can see
 				// who it was encrypted for.
 				enveloped.Certificates.Add(ch.X509Cert);
-				recipient = new CmsRecipient(ch.X509Cert);
-				recipientcollection.Add(recipient);
+				recipientcollection.Add(new CmsRecipient(ch.X509Cert));
 			}
 
 			enveloped.Encrypt(recipientcollection);
@@ -149,18 +145,14 @@ namespace Zalritec.Officesigner.Cryptlib
 		public CertHolder GetRecipientCert(Recipient recipient)
 		{
 			logger.Debug("GetRecipientCert");
-			CertHolder certholder = null;
-			certholder = cs.GetCert(1, recipient.Serial,
-			recipient.Issuer);
+			CertHolder certholder = cs.GetCert(1, recipient.Serial, recipient.Issuer);
 			if (certholder == null)
 			{
-				certholder = cs.GetCert(3,
-				recipient.Serial, recipient.Issuer);
+				certholder = cs.GetCert(3, recipient.Serial, recipient.Issuer);
 			}
 			if (certholder == null)
 			{
-				certholder = cs.GetCert(2, recipient.
-				Serial, recipient.Issuer);
+				certholder = cs.GetCert(2, recipient.Serial, recipient.Issuer);
 			}
 
 			return certholder;
@@ -192,10 +184,8 @@ namespace Zalritec.Officesigner.Cryptlib
 		public ArrayList getRecipients(String encryptedfile)
 		{
 			logger.Debug("entering getRecipients");
-			ArrayList recipients = null;
 			byte[] encrypteddata = fs.Deserialize(encryptedfile);
-			recipients = getRecipients(encrypteddata);
-			return recipients;
+			return getRecipients(encrypteddata);
 		}
 
 		/// <summary>
@@ -217,11 +207,9 @@ namespace Zalritec.Officesigner.Cryptlib
 							// identified by subject key would throw InvalidCastException, which
 							// the CryptographicException handler does not catch.
 							X509IssuerSerial xs = (X509IssuerSerial) ri.RecipientIdentifier.Value;	
-							String serial = xs.SerialNumber;	
-							String issuer = xs.IssuerName;		
 							Recipient recipient = new Recipient();
-							recipient.Serial = serial;
-							recipient.Issuer = issuer;
+							recipient.Serial = xs.SerialNumber;
+							recipient.Issuer = xs.IssuerName;
 							recipients.Add ( recipient );
 						}
 					}
