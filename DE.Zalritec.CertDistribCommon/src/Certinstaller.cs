@@ -35,7 +35,7 @@ namespace DE.Zalritec.CertDistribCommon
 
             try
             {
-                WebRequest request = WebRequest.Create(fileAccess.Location);
+                WebRequest.Create(fileAccess.Location);
             }
             catch (Exception)
             {
@@ -102,15 +102,15 @@ namespace DE.Zalritec.CertDistribCommon
             CertDescriptor[] possibleCerts = this.xmlHandler.GetDescriptorsFromXml(this.xmlDescriptor, out date);
             totalCerts = possibleCerts.Length;
 
-            CertDescriptor[] successfulCerts = handler.GetCertsNotInStore(possibleCerts).ToArray();
-            newCerts = successfulCerts.Length;
+            CertDescriptor[] certsNotInStore = handler.GetCertsNotInStore(possibleCerts).ToArray();
+            newCerts = certsNotInStore.Length;
 
             List<X509Certificate2> certs = new List<X509Certificate2>();
             int fileErrors = 0;
 
             ERRORS Error;
             byte[] rawData;
-            foreach (CertDescriptor desc in successfulCerts)
+            foreach (CertDescriptor desc in certsNotInStore)
             {
                 rawData = this.GetFileFromWeb(desc.Filename, out Error);
                 if (rawData != null && rawData.Length >= 0)
@@ -213,17 +213,16 @@ namespace DE.Zalritec.CertDistribCommon
 
             XmlHandler xmlhandler = new XmlHandler();
             DateTime date;
-            date = new DateTime();
 
             CertDescriptor[] possibleCerts = xmlhandler.GetDescriptorsFromXml(file, out date);
 
-            CertDescriptor[] successfulCerts = handler.GetCertsNotInStore(possibleCerts).ToArray();
+            CertDescriptor[] certsNotInStore = handler.GetCertsNotInStore(possibleCerts).ToArray();
 
             List<X509Certificate2> certs = new List<X509Certificate2>();
             int fileErrors = 0;
 
             byte[] rawData;
-            foreach (CertDescriptor desc in successfulCerts)
+            foreach (CertDescriptor desc in certsNotInStore)
             {
                 rawData = access.GetFile(desc.Filename);
                 if (rawData != null && rawData.Length >= 0)

@@ -268,9 +268,9 @@ namespace DE.Zalritec.CertDistribCommon.Certificates
         {
             string ret = "";
 
-            string[] v1 = Text.Split(',');
+            string[] parts = Text.Split(',');
 
-            foreach (String text in v1)
+            foreach (String text in parts)
             {
                 if (ret == "")
                 {
@@ -280,9 +280,9 @@ namespace DE.Zalritec.CertDistribCommon.Certificates
                     if (pos1 > -1) 
                     {
                         int pos2 = text.IndexOf("=", pos1);
-                        string rest1 = text.Substring(pos2 + 1, text.Length - pos2 - 1);
-                        rest1 = rest1.Trim();
-                        ret = rest1;
+                        string value = text.Substring(pos2 + 1, text.Length - pos2 - 1);
+                        value = value.Trim();
+                        ret = value;
                     }
                 }
             }

@@ -17,15 +17,13 @@ namespace DE.Zalritec.CertDistribCommon.IO
         public byte[] GetFile(string filename)
         {
             byte[] file = new byte[0];
-            byte[] rawData = new byte[0];
 
             string path = Path.Combine(this.location, filename);
 
 
             try
             {
-                rawData = File.ReadAllBytes(path);
-                file = rawData;
+                file = File.ReadAllBytes(path);
 
             }
             catch (Exception)

@@ -66,8 +66,6 @@ namespace DE.Zalritec.CertDistribCommon.IO
 
                 HttpWebResponse response = (HttpWebResponse)request.GetResponse();
 
-                string state2 = response.StatusDescription;
-
                 Stream stream = response.GetResponseStream();
 
                 BinaryReader reader = new BinaryReader(stream);

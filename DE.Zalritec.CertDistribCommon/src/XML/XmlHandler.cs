@@ -84,15 +84,9 @@ namespace DE.Zalritec.CertDistribCommon.XML
 
         public CertDescriptor[] GetDescriptorsFromXml(byte[] rawXmlData, out DateTime changedate)
         {
+            string xml = new string(Encoding.UTF8.GetChars(rawXmlData)).TrimStart('\uFEFF');
 
-            string temp2 = new string(Encoding.Unicode.GetChars(rawXmlData));
-            temp2 = new string(Encoding.UTF8.GetChars(rawXmlData)).TrimStart('\uFEFF');
-
-            DateTime date;
-            CertDescriptor[] descriptors = this.GetDescriptorsFromXml(temp2, out date);
-
-            changedate = date;
-            return descriptors;
+            return this.GetDescriptorsFromXml(xml, out changedate);
         }
 
         public CertDescriptor[] GetDescriptorsFromXml(string xml, out DateTime changedate)
@@ -111,19 +105,13 @@ namespace DE.Zalritec.CertDistribCommon.XML
 
             if (lastUpdateNodes.Count > 0)
             {
-                DateTime c;
                 foreach (XmlElement node in lastUpdateNodes[0].ChildNodes)
                 {
                     if (node.Name == ELEMENT_LAST_UPDATE)
                     {
-
-
-                        c = new DateTime();
                         try
                         {
-                            c = DateTime.ParseExact(node.InnerText, DATETIME_FORMAT_STRING, Formatinfo);
-
-                            changeDate = c;
+                            changeDate = DateTime.ParseExact(node.InnerText, DATETIME_FORMAT_STRING, Formatinfo);
                             break;
                         }
                         catch (Exception)
@@ -188,7 +176,6 @@ namespace DE.Zalritec.CertDistribCommon.XML
 
             string xml = this.GetXmlDocument(descriptors);
             DateTime changeDate;
-            changeDate = new DateTime();
             this.GetDescriptorsFromXml(xml, out changeDate);
         }
     }
