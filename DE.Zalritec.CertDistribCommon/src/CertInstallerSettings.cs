@@ -8,7 +8,7 @@ namespace DE.Zalritec.CertDistribCommon
     {
         private StoreLocation storeLocation = StoreLocation.CurrentUser;
         private StoreName storeName = StoreName.AddressBook;
-        private DateTime lastXmlFileDate = new DateTime(1, 1, 1);
+        private DateTime lastXmlFileDate = DateTime.MinValue;
         private string baseUrl;
 
         public StoreLocation StoreLocation

@@ -68,7 +68,7 @@ namespace DE.Zalritec.CertDistribCommon
         {
             ERRORS Error = ERRORS.Unknown;
 
-            byte[] content = this.GetFileFromWeb("certlist.xml", out Error);
+            byte[] content = this.GetFileFromWeb(XmlHandler.XML_FILENAME, out Error);
             if (Error != ERRORS.Ok)
             {
                 return Error;
@@ -194,7 +194,7 @@ namespace DE.Zalritec.CertDistribCommon
             int count = 3;
             while (count > 0)
             {
-                file = access.GetFile("certlist.xml");
+                file = access.GetFile(XmlHandler.XML_FILENAME);
 
                 if (file == null || file.Length == 0)
                 {

@@ -99,7 +99,7 @@ namespace DE.Zalritec.CertDistribCommon.XML
 
             XmlNodeList lastUpdateNodes = doc.SelectNodes("//" + ELEMENT_ROOT);
 
-            DateTime changeDate = new DateTime(1, 1, 1);
+            DateTime changeDate = DateTime.MinValue;
 
             
 

@@ -91,7 +91,7 @@ namespace OfficeCryptor
 				else
 					{
 					// DateTime.MinValue (1 January 0001) means no update has run yet.
-					certUpdateLastDate = new DateTime(1, 1, 1);
+					certUpdateLastDate = DateTime.MinValue;
 					}
 
 				}
@@ -106,7 +106,7 @@ namespace OfficeCryptor
 
 				certUpdateUrl = "";
 				certUpdateAutomatic = true;
-				certUpdateLastDate = new DateTime(1, 1, 1);
+				certUpdateLastDate = DateTime.MinValue;
 
 				}
 			}
@@ -118,7 +118,7 @@ namespace OfficeCryptor
 		public string certserial = "";
 		public string certca = "";
 		public string certUpdateUrl = String.Empty;
-		public DateTime certUpdateLastDate = new DateTime(1, 1, 1);
+		public DateTime certUpdateLastDate = DateTime.MinValue;
 
 		/// <summary>
 		/// Writes every setting back, replacing the whole file; the section and entry names must
